@@ -1,0 +1,7 @@
+namespace ComicBrowser {
+	public enum WallpaperLocation {
+		Center,
+		Fill,
+		Stretch
+	}
+}
