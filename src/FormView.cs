@@ -282,6 +282,8 @@ namespace ComicBrowser
             InitializeComponent();
 
             // 初期値の設定
+            AutoScale = false; // 全画面の大きさをフォントに合わせて拡大しない
+            StartPosition = FormStartPosition.Manual; // 左上(0,0)に表示する
             FormBorderStyle = FormBorderStyle.None;
             MaximizeBox = false;
             MinimizeBox = false;
@@ -1067,12 +1069,12 @@ namespace ComicBrowser
 																						  this.menuBookmark3Open,
 																						  this.menuBookmark3Delete});
 			this.menuBookmark3.Text = "";
-			this.menuBookmark3.Click += new System.EventHandler(this.bookmarkOpen_Click);
 			// 
 			// menuBookmark3Open
 			// 
 			this.menuBookmark3Open.Index = 0;
 			this.menuBookmark3Open.Text = "開く";
+			this.menuBookmark3Open.Click += new System.EventHandler(this.bookmarkOpen_Click);
 			// 
 			// menuBookmark3Delete
 			// 
@@ -3392,7 +3394,7 @@ namespace ComicBrowser
             {
                 mouseLock = true;
                 int wIndex = imagelist.GetNextPosition(1);
-                action = enumAction.moveprev;
+                action = enumAction.movenext;
                 LoadImage(wIndex);
                 mouseLock = false;
             }
@@ -3500,7 +3502,7 @@ namespace ComicBrowser
 
             Assembly myAssem = Assembly.GetExecutingAssembly();
             FileInfo myFI = new FileInfo(myAssem.Location);
-            string filename = Path.GetDirectoryName(myFI.FullName) + "\\ComicBrowserWallpaper.bmp";
+            string filename = Path.Combine(Path.GetDirectoryName(myFI.FullName), "ComicBrowserWallpaper.bmp");
 
             // 必要な部分だけだす。
             Bitmap wbitmapswp = new Bitmap(pWidth, pHeight);
@@ -3767,10 +3769,10 @@ namespace ComicBrowser
                 int count = 0;
                 if (bookmarks.Count > 10)
                 {
-                    startNo = bookmarks.Count - 1 - 10;
+                    startNo = bookmarks.Count - 10;
                 }
 
-                for (int ii = startNo; ii < 10 && ii < bookmarks.Count ; ii++)
+                for (int ii = startNo; ii < startNo + 10 && ii < bookmarks.Count ; ii++)
                 {
                     count++;
                     key = "bookmark" + count.ToString();

@@ -2,13 +2,11 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Manga.Components.Imaging;
 using vbAccelerator.Components.Shell;
 using System.IO;
 using System.Reflection; 
 using System.Runtime.InteropServices;
 using System.Diagnostics;
-using Manga.ImageProcessing;
 using Microsoft.Win32;
 
 namespace ComicBrowser
@@ -727,10 +725,10 @@ namespace ComicBrowser
 			}
 
 			ShellLink myShellLink	= new ShellLink();
-			string targetFileName	= this.GetAppPath() + "\\ComicBrowser.exe";
+			string targetFileName	= Path.Combine(this.GetAppPath(), "ComicBrowser.exe");
 			
-			myShellLink.ShortCutFile = System.Environment.GetFolderPath(Environment.SpecialFolder.SendTo) + "\\" 
-				+ this.textLinkName.Text + ".lnk";
+			myShellLink.ShortCutFile = Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.SendTo), 
+				this.textLinkName.Text + ".lnk");
 
 			myShellLink.Target		 = targetFileName;
 			myShellLink.Arguments    = "";
@@ -765,7 +763,7 @@ namespace ComicBrowser
 			psi.UseShellExecute      = false;
 			psi.CreateNoWindow		= true;
 
-			string targetFileName	= this.GetAppPath() + "\\ComicBrowser.exe";
+			string targetFileName	= Path.Combine(this.GetAppPath(), "ComicBrowser.exe");
 			string results			= null;
 			
 			psi.Arguments			="/delete /nologo \"ComicBrowser\"";

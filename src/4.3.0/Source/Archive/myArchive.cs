@@ -159,6 +159,29 @@ namespace ComicBrowser
 			imagelist = ImageList;
 		}
 
+		// 圧縮ファイル内の１ファイルをメモリに展開する
+		public byte[] ExtractMem(IntPtr Handle, string FileName, string Extension, string MemberName, long FileSize)
+		{
+			string cmdLine = "\"" + FileName + "\" \"" + MemberName + "\"";
+			byte[] buffer = new byte[FileSize];
+			uint writeSize = 0;
+			int time = 0;
+			int result = -1;
+			if(Extension == "zip")
+				result = UnZipExtractMem(Handle, cmdLine, buffer, (uint)FileSize, ref time, IntPtr.Zero, ref writeSize);
+			else if(Extension == "lzh")
+				result = UnlhaExtractMem(Handle, cmdLine, buffer, (uint)FileSize, IntPtr.Zero, IntPtr.Zero, ref writeSize);
+			else if(Extension == "rar")
+				result = UnrarExtractMem(Handle, cmdLine, buffer, (uint)FileSize, IntPtr.Zero, IntPtr.Zero, ref writeSize);
+			else if(Extension == "gca")
+				result = UnGCAExtractMem(Handle, cmdLine, buffer, (uint)FileSize, IntPtr.Zero, IntPtr.Zero, ref writeSize);
+			if(result != 0)
+				throw new Exception("ExtractMem: " + MemberName);
+			if(writeSize < FileSize)
+				Array.Resize(ref buffer, (int)writeSize);
+			return buffer;
+		}
+
 		public void GetFileInformation(string FileName, string Extension)
 		{
 			string wrkstr = FileName;

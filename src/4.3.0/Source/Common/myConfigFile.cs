@@ -46,7 +46,7 @@ namespace ComicBrowser
 		{
 			bool found = false;
 			Assembly sample_assembly = Assembly.GetExecutingAssembly();
-			string filename = Path.GetDirectoryName( sample_assembly.Location ) + "\\ComicBrowser.exe.config";
+			string filename = Path.Combine(Path.GetDirectoryName( sample_assembly.Location ), "ComicBrowser.exe.config");
 			XmlDocument document = new XmlDocument();
 			document.Load( filename );
 
@@ -74,7 +74,7 @@ namespace ComicBrowser
 		{
 			bool found = false;
 			Assembly sample_assembly = Assembly.GetExecutingAssembly();
-			string filename = Path.GetDirectoryName( sample_assembly.Location ) + "\\ComicBrowser.exe.config";
+			string filename = Path.Combine(Path.GetDirectoryName( sample_assembly.Location ), "ComicBrowser.exe.config");
 			XmlDocument document = new XmlDocument();
 			document.Load( filename );
 
@@ -102,7 +102,7 @@ namespace ComicBrowser
 		{
 			bool found = false;
 			Assembly sample_assembly = Assembly.GetExecutingAssembly();
-			string filename = Path.GetDirectoryName( sample_assembly.Location ) + "\\ComicBrowser.exe.config";
+			string filename = Path.Combine(Path.GetDirectoryName( sample_assembly.Location ), "ComicBrowser.exe.config");
 			XmlDocument document = new XmlDocument();
 			document.Load( filename );
 
@@ -133,7 +133,7 @@ namespace ComicBrowser
 		{
 			bool found = false;
 			Assembly sample_assembly = Assembly.GetExecutingAssembly();
-			string filename = Path.GetDirectoryName( sample_assembly.Location ) + "\\ComicBrowser.exe.config";
+			string filename = Path.Combine(Path.GetDirectoryName( sample_assembly.Location ), "ComicBrowser.exe.config");
 			XmlDocument document = new XmlDocument();
 			document.Load( filename );
 

@@ -92,7 +92,7 @@ namespace ComicBrowser
 			if(this.archiveName == null)
 				return string.Compare(this.fullPathName.ToLower(),	((myImage)obj).fullPathName.ToLower());
 			else
-				return string.Compare(this.archiveName.ToLower(),	((myImage)obj).archiveName.ToLower());
+				return string.Compare(this.fullPathName.ToLower(),	((myImage)obj).fullPathName.ToLower());
 		}
 	}
 }
