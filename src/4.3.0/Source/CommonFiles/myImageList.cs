@@ -142,10 +142,7 @@ namespace ComicBrowser
 				if(havePriority == enumHavePriority.Susie && susieIF != null)
 					image = susieIF.GetPicture(info.FileName, data);
 				if(image == null && inner)
-				{
-					using(Image decoded = Image.FromStream(new MemoryStream(data)))
-						image = new Bitmap(decoded);
-				}
+					image = CreateInnerImage(data);
 				if(image == null && havePriority == enumHavePriority.Inner && susieIF != null)
 					image = susieIF.GetPicture(info.FileName, data);
 			}
@@ -159,6 +156,20 @@ namespace ComicBrowser
 			info.Width = image.Width;
 			info.Height = image.Height;
 			info.IsLoaded = true;
+		}
+
+		// 内部デコーダ(GDI+)で作成する。読めなければnull
+		private static Image CreateInnerImage(byte[] data)
+		{
+			try
+			{
+				using(Image decoded = Image.FromStream(new MemoryStream(data)))
+					return new Bitmap(decoded);
+			}
+			catch
+			{
+				return null;
+			}
 		}
 
 		// 先読みされた画像。まだ読まれていなければnull
