@@ -4922,7 +4922,7 @@ namespace ComicBrowser
             {
                 filename = sfile.FileName;
                 ImageFormat wformat = ImageFormat.Jpeg;
-                if (sfile.FilterIndex == 1)
+                if (sfile.FilterIndex == 1 && saveImage != enumSaveImage.Original) // オリジナルは元の拡張子のまま
                 {
                     if (myUtility.GetExtension(ref filename) != "jpg")
                     {

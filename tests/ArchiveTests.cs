@@ -9,8 +9,8 @@ using NUnit.Framework;
 
 namespace ComicBrowser.Tests
 {
-	[TestFixture, Apartment(System.Threading.ApartmentState.STA)]
-	public class ArchiveTests
+	[TestFixture]
+	public class ArchiveTests : Fixture
 	{
 		static readonly Color[] colors = { Color.Red, Color.Lime, Color.Blue };
 		Dictionary<string, byte[]> members;
@@ -19,8 +19,6 @@ namespace ComicBrowser.Tests
 		[SetUp]
 		public void Members()
 		{
-			Viewer.ResetConfig();
-			Dialog.Seen.Clear();
 			folder = Pages.Folder();
 			members = new Dictionary<string, byte[]>();
 			foreach (int page in new[] { 3, 1, 2 })

@@ -8,12 +8,9 @@ using NUnit.Framework;
 
 namespace ComicBrowser.Tests
 {
-	[TestFixture, Apartment(System.Threading.ApartmentState.STA)]
-	public class DesktopTests
+	[TestFixture]
+	public class DesktopTests : Fixture
 	{
-		[SetUp]
-		public void Reset() { Viewer.ResetConfig(); Dialog.Seen.Clear(); }
-
 		[Test]
 		public void WallpaperIsTheVisiblePartOfThePage()
 		{

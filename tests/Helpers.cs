@@ -10,6 +10,20 @@ using NUnit.Framework;
 
 namespace ComicBrowser.Tests
 {
+	// Every fixture starts from the shipped settings file, with no dialog seen.
+	[Apartment(System.Threading.ApartmentState.STA)]
+	public abstract class Fixture
+	{
+		[SetUp]
+		public void Reset()
+		{
+			// a quit elsewhere (Application.Exit) leaves WM_QUIT in this thread's queue: take it out
+			Application.DoEvents();
+			Viewer.ResetConfig();
+			Dialog.Clear();
+		}
+	}
+
 	// The private members of the program's classes, reached as its own handlers reach them.
 	static class Reflect
 	{
@@ -21,35 +35,63 @@ namespace ComicBrowser.Tests
 			catch (TargetInvocationException e) { throw e.InnerException; }
 		}
 
-		public static void Click(FormView view, string handler) { Call(view, handler, null, EventArgs.Empty); }
+		public static void Click(object form, string handler) { Call(form, handler, null, EventArgs.Empty); }
+
+		public static void Key(FormView view, Keys key) { Call(view, "FormView_KeyDown", view, new KeyEventArgs(key)); }
+
+		public static void Mouse(FormView view, string handler, MouseButtons button, int delta = 0) { Call(view, handler, view, new MouseEventArgs(button, 1, 0, 0, delta)); }
+
+		public static T Control<T>(Form form, string text) where T : Control
+		{
+			foreach (Control control in form.Controls)
+				if (control is T && (text == null || control.Text == text)) return (T)control;
+			return null;
+		}
 
 		public static T Get<T>(object target, string name) { return (T)target.GetType().GetField(name, All).GetValue(target); }
 
 		public static void Set(object target, string name, object value) { target.GetType().GetField(name, All).SetValue(target, value); }
 	}
 
-	// Answers the next modal dialog (a MessageBox or one of the program's forms) and records its text.
+	// Answers the modal dialogs in turn (a MessageBox or one of the program's forms) and records their texts;
+	// with DialogResult.None the action closes the dialog, as a user's click does.
 	static class Dialog
 	{
 		public static readonly List<string> Seen = new List<string>();
+		static readonly Queue<KeyValuePair<DialogResult, Action<Form>>> answers = new Queue<KeyValuePair<DialogResult, Action<Form>>>();
+		static readonly List<Form> answered = new List<Form>();
+		static Timer timer;
 
 		public static void Answer(DialogResult result, Action<Form> act = null)
 		{
-			Timer timer = new Timer { Interval = 100 };
+			answers.Enqueue(new KeyValuePair<DialogResult, Action<Form>>(result, act));
+			if (timer != null) return;
+			timer = new Timer { Interval = 100 };
 			timer.Tick += (s, e) =>
 			{
 				foreach (Form form in Application.OpenForms)
 				{
-					if (!form.Modal) continue;
-					timer.Stop();
+					if (!form.Modal || answered.Contains(form) || answers.Count == 0) continue;
+					answered.Add(form);
+					KeyValuePair<DialogResult, Action<Form>> answer = answers.Dequeue();
 					FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
 					Seen.Add(text != null ? (string)text.GetValue(form) : form.Text);
-					if (act != null) act(form);
-					form.DialogResult = result;
+					if (answer.Value != null) answer.Value(form);
+					if (answer.Key != DialogResult.None) form.DialogResult = answer.Key;
 					return;
 				}
 			};
 			timer.Start();
+		}
+
+		public static void Clear()
+		{
+			Seen.Clear();
+			answers.Clear();
+			answered.Clear();
+			// a timer ticks on the thread that made it: each test makes its own
+			if (timer != null) timer.Dispose();
+			timer = null;
 		}
 	}
 

@@ -7,8 +7,8 @@ using NUnit.Framework;
 
 namespace ComicBrowser.Tests
 {
-	[TestFixture, Apartment(System.Threading.ApartmentState.STA)]
-	public class SusieTests
+	[TestFixture]
+	public class SusieTests : Fixture
 	{
 		static string TestDir { get { return TestContext.CurrentContext.TestDirectory; } }
 
@@ -23,9 +23,6 @@ namespace ComicBrowser.Tests
 						writer.Write(y == height - 1 ? new byte[] { 0, 0, 255 } : new byte[] { 255, 0, 0 });
 			}
 		}
-
-		[SetUp]
-		public void Reset() { Viewer.ResetConfig(); }
 
 		[Test]
 		public void PluginPagesShowBesideInnerPages()

@@ -7,12 +7,9 @@ using NUnit.Framework;
 
 namespace ComicBrowser.Tests
 {
-	[TestFixture, Apartment(System.Threading.ApartmentState.STA)]
-	public class ViewerTests
+	[TestFixture]
+	public class ViewerTests : Fixture
 	{
-		[SetUp]
-		public void Reset() { Viewer.ResetConfig(); Dialog.Seen.Clear(); }
-
 		[Test]
 		public void OpeningAnImageShowsTheFirstPageOfItsFolder()
 		{

@@ -688,6 +688,7 @@ namespace ComicBrowser
 			formView.cacheCount = weightI;
 
 			myConfigFile.SetConfigValue("linkName",this.textLinkName.Text);
+			formView.linkName = this.textLinkName.Text;
 		
 			if( this.textSusiePluginFolder.Text == null){
 				weightS    = "";
