@@ -14,7 +14,7 @@ class Ngen
 		foreach (string arg in args)
 		{
 			if (arg == "/delete") delete = true;
-			else if (!arg.StartsWith("/")) target = arg;
+			else if (arg != "/nologo") target = arg;
 		}
 		if (target == null)
 		{
@@ -33,7 +33,7 @@ class Ngen
 		}
 		catch (Exception e)
 		{
-			Console.WriteLine("Error: " + e.Message);
+			Console.WriteLine("Error: " + target + ": " + e.GetType().Name + " " + e.Message);
 			return 1;
 		}
 	}

@@ -103,7 +103,7 @@ namespace ComicBrowser.Tests
 		[Test]
 		public void NativeImageCacheRegistersTheProgram()
 		{
-			string ngen = System.Runtime.InteropServices.RuntimeEnvironment.GetRuntimeDirectory() + "ngen.exe";
+			string ngen = Path.Combine(System.Runtime.InteropServices.RuntimeEnvironment.GetRuntimeDirectory(), "ngen.exe");
 			Assume.That(File.Exists(ngen), "the build puts ngen.exe into the runtime folder when it is writable");
 			FormView view = new FormView();
 			FormOption option = new FormOption(Reflect.Get<mySusieIF>(view, "susieIF"), view);

@@ -63,6 +63,8 @@ namespace ComicBrowser.Tests
 			Assert.AreEqual("最後の画像です。終了しますか？", Dialog.Seen[0]);
 			Assert.AreEqual("[1/3]", Page(view));
 			Assert.IsFalse(view.IsDisposed);
+			Reflect.Click(view, "menuGoPrevious_Click");       // never before the first page
+			Assert.AreEqual("[1/3]", Page(view));
 		}
 
 		[Test]

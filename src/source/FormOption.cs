@@ -758,7 +758,7 @@ namespace ComicBrowser
 		private void buttonImageCacheResist_Click(object sender, System.EventArgs e)
 		{
 			ProcessStartInfo psi	= new ProcessStartInfo();
-			psi.FileName            = System.Runtime.InteropServices.RuntimeEnvironment.GetRuntimeDirectory() + "ngen.exe";
+			psi.FileName            = Path.Combine(System.Runtime.InteropServices.RuntimeEnvironment.GetRuntimeDirectory(), "ngen.exe");
 			psi.RedirectStandardInput = false;
 			psi.RedirectStandardOutput= true;
 			psi.UseShellExecute      = false;
