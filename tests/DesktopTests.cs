@@ -15,17 +15,7 @@ namespace ComicBrowser.Tests
 		public void WallpaperIsTheVisiblePartOfThePage()
 		{
 			// a page taller than the screen: 900 red rows over blue ones, shown at its own size, scrolled down 300
-			string folder = Pages.Folder();
-			using (Bitmap page = new Bitmap(200, 2000))
-			{
-				using (Graphics g = Graphics.FromImage(page))
-				{
-					g.Clear(Color.Blue);
-					g.FillRectangle(Brushes.Red, 0, 0, 200, 900);
-				}
-				page.Save(Path.Combine(folder, "001.png"));
-			}
-			FormView view = Viewer.Open(Path.Combine(folder, "001.png"));
+			FormView view = Viewer.Open(Pages.Drawn(200, 2000, Color.Blue, g => g.FillRectangle(Brushes.Red, 0, 0, 200, 900)));
 			try
 			{
 				Reflect.Click(view, "menuViewOriginal_Click");

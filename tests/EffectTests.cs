@@ -23,18 +23,12 @@ namespace ComicBrowser.Tests
 		[Test]
 		public void EveryEffectChangesThePixelsByItsRule()
 		{
-			string folder = Pages.Folder();
-			using (Bitmap page = new Bitmap(40, 60))
+			string file = Pages.Drawn(40, 60, Color.FromArgb(100, 100, 100), g =>
 			{
-				using (Graphics g = Graphics.FromImage(page))
-				{
-					g.Clear(Color.FromArgb(100, 100, 100));
-					g.FillRectangle(new SolidBrush(Color.FromArgb(200, 100, 50)), 20, 0, 20, 60);
-				}
-				page.SetPixel(dot.X, dot.Y, Color.White);
-				page.Save(Path.Combine(folder, "001.png"));
-			}
-			FormView view = Viewer.Open(Path.Combine(folder, "001.png"));
+				g.FillRectangle(new SolidBrush(Color.FromArgb(200, 100, 50)), 20, 0, 20, 60);
+				g.FillRectangle(Brushes.White, dot.X, dot.Y, 1, 1);
+			});
+			FormView view = Viewer.Open(file);
 			try
 			{
 				Reflect.Click(view, "menuEffectNone_Click");

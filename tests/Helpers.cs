@@ -116,6 +116,22 @@ namespace ComicBrowser.Tests
 			return path;
 		}
 
+		// a page drawn by the test, alone in a new folder: the path of that page
+		public static string Drawn(int width, int height, Color back, Action<Graphics> draw)
+		{
+			string path = Path.Combine(Folder(), "001.png");
+			using (Bitmap page = new Bitmap(width, height))
+			{
+				using (Graphics g = Graphics.FromImage(page))
+				{
+					g.Clear(back);
+					draw(g);
+				}
+				page.Save(path);
+			}
+			return path;
+		}
+
 		// three portrait pages in a folder, written out of order, and a file that is no image
 		public static string Book()
 		{

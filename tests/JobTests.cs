@@ -176,17 +176,7 @@ namespace ComicBrowser.Tests
 		public void RotationsAndMirror()
 		{
 			// a red mark in the top-left corner of a white 40x60 page
-			string folder = Pages.Folder();
-			using (Bitmap page = new Bitmap(40, 60))
-			{
-				using (Graphics g = Graphics.FromImage(page))
-				{
-					g.Clear(Color.White);
-					g.FillRectangle(Brushes.Red, 0, 0, 10, 10);
-				}
-				page.Save(Path.Combine(folder, "001.png"));
-			}
-			view = Viewer.Open(Path.Combine(folder, "001.png"));
+			view = Viewer.Open(Pages.Drawn(40, 60, Color.White, g => g.FillRectangle(Brushes.Red, 0, 0, 10, 10)));
 			string[] handlers = { "menuRotateLeft90_Click", "menuRotateRight90_Click", "menuRotateLeft180_Click", "menuRotateNone_Click" };
 			Point[] marks = { new Point(5, 35), new Point(55, 5), new Point(35, 55), new Point(5, 5) };
 			for (int ii = 0; ii < handlers.Length; ii++)
@@ -248,15 +238,7 @@ namespace ComicBrowser.Tests
 		[Test]
 		public void QualityBackgroundAndMargins()
 		{
-			string file = Path.Combine(Pages.Book(), "001.png");
-			using (Bitmap page = new Bitmap(file))
-			{
-				for (int x = 0; x < 40; x++) page.SetPixel(x, 0, Color.Yellow);
-				page.Save(file + ".tmp", ImageFormat.Png);
-			}
-			File.Copy(file + ".tmp", file, true);
-			File.Delete(file + ".tmp");
-			view = Viewer.Open(file);
+			view = Viewer.Open(Pages.Drawn(40, 60, Color.Red, g => g.FillRectangle(Brushes.Yellow, 0, 0, 40, 1)));
 			foreach (string quality in new[] { "menuQualityLow_Click", "menuQualityHighSmooth_Click", "menuQualityHighSharp_Click", "menuQualityNormal_Click" })
 			{
 				Reflect.Click(view, quality);

@@ -68,7 +68,6 @@ namespace ComicBrowser
             this.updownInterval.Name = "updownInterval";
             this.updownInterval.Size = new System.Drawing.Size(56, 19);
             this.updownInterval.TabIndex = 1;
-            this.updownInterval.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // buttonOK
             // 

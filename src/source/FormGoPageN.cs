@@ -54,7 +54,6 @@ namespace ComicBrowser
             this.updownPage.Name = "updownPage";
             this.updownPage.Size = new System.Drawing.Size(72, 19);
             this.updownPage.TabIndex = 1;
-            this.updownPage.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // buttonOK
             // 
