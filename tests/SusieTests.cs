@@ -98,11 +98,14 @@ namespace ComicBrowser.Tests
 			File.Copy(Path.Combine(TestDir, "ifppm.spi"), Path.Combine(folder, "ifppm.spi"));
 			File.WriteAllText(Path.Combine(folder, "broken.spi"), "no library");
 			File.Copy(Path.Combine(TestDir, "libuser32.so"), Path.Combine(folder, "other.spi"));
-			mySusieIF susie = new mySusieIF();
-			susie.SusieLoadLibrary(folder);
+			// the folder chosen on the Susie tab is loaded at the next start, and freed at the end
+			myConfigFile.SetConfigValue("susiePluginFolder", folder);
+			Viewer.Restart();
+			FormView view = new FormView();
+			mySusieIF susie = Reflect.Get<mySusieIF>(view, "susieIF");
 			Assert.AreEqual(1, susie.plugins.Count);
 			Assert.AreEqual("*.ppm", ((mySusieInfo)susie.plugins[0]).imageFormat);
-			susie.SusieFreeLibrary();
+			view.Dispose();
 			Assert.IsNull(susie.plugins);
 		}
 	}
