@@ -179,17 +179,18 @@ namespace ComicBrowser.Tests
 			view = Viewer.Open(Pages.Drawn(40, 60, Color.White, g => g.FillRectangle(Brushes.Red, 0, 0, 10, 10)));
 			string[] handlers = { "menuRotateLeft90_Click", "menuRotateRight90_Click", "menuRotateLeft180_Click", "menuRotateNone_Click" };
 			Point[] marks = { new Point(5, 35), new Point(55, 5), new Point(35, 55), new Point(5, 5) };
+			Point[] mirrored = { new Point(5, 5), new Point(55, 35) };
 			for (int ii = 0; ii < handlers.Length; ii++)
 			{
 				Reflect.Click(view, handlers[ii]);
 				Assert.AreEqual(Color.Red.ToArgb(), Viewer.Shown(view).GetPixel(marks[ii].X, marks[ii].Y).ToArgb(), handlers[ii]);
 				Assert.AreEqual(ii < 2 ? new Size(60, 40) : new Size(40, 60), Viewer.Shown(view).Size, handlers[ii]);
+				Reflect.Click(view, "menuReverse_Click");
+				Assert.AreEqual(enumReverse.Reverse, Reflect.Get<enumReverse>(view, "reverse"));
+				// libgdiplus 6.1 leaves a 32-bit ARGB page unflipped when no quarter turn comes with the flip
+				if (ii < 2)
+					Assert.AreEqual(Color.Red.ToArgb(), Viewer.Shown(view).GetPixel(mirrored[ii].X, mirrored[ii].Y).ToArgb(), handlers[ii] + " 反転");
 			}
-			// 反転 turns on and off; a rotation turns it off (libgdiplus 6.1 leaves a 32-bit ARGB page unflipped)
-			Reflect.Click(view, "menuReverse_Click");
-			Assert.AreEqual(enumReverse.Reverse, Reflect.Get<enumReverse>(view, "reverse"));
-			Reflect.Click(view, "menuRotateRight90_Click");
-			Assert.AreEqual(enumReverse.None, Reflect.Get<enumReverse>(view, "reverse"));
 		}
 
 		[Test]
