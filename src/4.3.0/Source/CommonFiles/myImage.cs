@@ -89,10 +89,7 @@ namespace ComicBrowser
 		}
 		public int CompareTo(Object obj)
 		{
-			if(this.archiveName == null)
-				return string.Compare(this.fullPathName.ToLower(),	((myImage)obj).fullPathName.ToLower());
-			else
-				return string.Compare(this.fullPathName.ToLower(),	((myImage)obj).fullPathName.ToLower());
+			return string.Compare(this.fullPathName.ToLower(),	((myImage)obj).fullPathName.ToLower());
 		}
 	}
 }
