@@ -104,14 +104,14 @@ namespace ComicBrowser.Tests
 			return folder;
 		}
 
-		public static string Write(string folder, string name, int width, int height, Color color, ImageFormat format = null)
+		public static string Write(string folder, string name, int width, int height, Color color)
 		{
 			string path = Path.Combine(folder, name);
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			using (Bitmap bitmap = new Bitmap(width, height))
 			{
 				using (Graphics g = Graphics.FromImage(bitmap)) g.Clear(color);
-				bitmap.Save(path, format ?? ImageFormat.Png);
+				bitmap.Save(path, ImageFormat.Png);
 			}
 			return path;
 		}
