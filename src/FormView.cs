@@ -1437,6 +1437,7 @@ namespace ComicBrowser
                 menuEnabled = true;
                 contextPopup.Show(controlRef, new Point(mouseDownX, mouseDownY));
                 controlRef = null;
+                mouseDownRight = false;
             }
 
             timerRight.Enabled = false;
@@ -2863,7 +2864,7 @@ namespace ComicBrowser
                        new float[] {0.0f, -1.0f, 0.0f, 0.0f, 0.0f },
                        new float[] {0.0f, 0.0f, -1.0f, 0.0f, 0.0f },
                        new float[] {0.0f, 0.0f, 0.0f, 1.0f, 0.0f },
-                       new float[] {0.0f, 0.0f, 0.0f, 0.0f, 1.0f },
+                       new float[] {1.0f, 1.0f, 1.0f, 0.0f, 1.0f },
                 };
                 ColorMatrix colorMatrix = new ColorMatrix(matrixItems);
                 wImageAttr.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
@@ -4061,8 +4062,8 @@ namespace ComicBrowser
                 menuScrollByPage.Checked = true;
                 menuScrollByHalf.Checked = false;
                 menuScrollByLittle.Checked = false;
-                scrollX = this.w;
-                scrollY = this.h;
+                scrollX = Width;
+                scrollY = Height;
             }
             else if (Scroll == enumScroll.Half)
             {
@@ -4641,6 +4642,7 @@ namespace ComicBrowser
                         break;
                     case Keys.M:
                         menuEnabled = true;
+                        mouseLock = false;
                         contextPopup.Show(this, new Point(Width/2-100,Height/2-100));
                         break;
                 }

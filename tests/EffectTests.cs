@@ -8,8 +8,8 @@ namespace ComicBrowser.Tests
 	[TestFixture]
 	public class EffectTests : Fixture
 	{
-		// left half grey (100) with a white dot at (10,30), right half (200,100,50)
-		static readonly Point dot = new Point(10, 30), beside = new Point(11, 30), grey = new Point(5, 5), colour = new Point(30, 10);
+		// left half grey (100) with a white dot at (10,30), right half (200,100,50) with a black dot at (30,50)
+		static readonly Point dot = new Point(10, 30), beside = new Point(11, 30), grey = new Point(5, 5), colour = new Point(30, 10), black = new Point(30, 50);
 
 		static void Expect(Bitmap shown, Point at, int r, int g, int b, string effect, int tolerance = 0)
 		{
@@ -27,6 +27,7 @@ namespace ComicBrowser.Tests
 			{
 				g.FillRectangle(new SolidBrush(Color.FromArgb(200, 100, 50)), 20, 0, 20, 60);
 				g.FillRectangle(Brushes.White, dot.X, dot.Y, 1, 1);
+				g.FillRectangle(Brushes.Black, black.X, black.Y, 1, 1);
 			});
 			FormView view = Viewer.Open(file);
 			try
@@ -42,6 +43,8 @@ namespace ComicBrowser.Tests
 				Expect(Viewer.Shown(view), colour, 175, 75, 25, "lightdown", 1);
 				Reflect.Click(view, "menuEffectNegaPosi_Click");
 				Expect(Viewer.Shown(view), colour, 55, 155, 205, "negaposi", 1);
+				Expect(Viewer.Shown(view), dot, 0, 0, 0, "negaposi");
+				Expect(Viewer.Shown(view), black, 255, 255, 255, "negaposi");
 
 				// luminance y = 0.299 R + 0.587 G + 0.114 B
 				Reflect.Click(view, "menuEffectGray_Click");

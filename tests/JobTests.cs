@@ -67,6 +67,42 @@ namespace ComicBrowser.Tests
 			Assert.AreEqual("[1/3]", Page(view));
 		}
 
+		// a click on an item of the menu that is about to be shown: Mono's menu closes and runs the item's command inside Show
+		static void Choose(FormView view, string item)
+		{
+			view.BeginInvoke((Action)(() =>
+			{
+				object tracker = Reflect.Get<object>(Reflect.Get<ContextMenu>(view, "contextPopup"), "tracker");
+				Reflect.Call(tracker, "ExecFocusedItem", null, Reflect.Get<MenuItem>(view, item));
+			}));
+		}
+
+		[Test]
+		public void ItemsOfTheMKeyMenuAct()
+		{
+			view = Viewer.Open(Path.Combine(Pages.Book(), "001.png"));
+			Choose(view, "menuGoNext1");
+			Reflect.Key(view, Keys.M);
+			Assert.AreEqual("[2/3]", Page(view));
+			Choose(view, "menuBookmarkNew");
+			Reflect.Key(view, Keys.M);
+			StringAssert.Contains("\"bookmark1\" value=\"0002:0:", File.ReadAllText(Viewer.ConfigFile));
+		}
+
+		[Test]
+		public void TheRightButtonHeldAgainOpensTheMenuAgain()
+		{
+			view = Viewer.Open(Path.Combine(Pages.Book(), "001.png"));
+			for (int hold = 0; hold < 2; hold++)
+			{
+				// the menu opens when the held button's timer ticks, and takes the button's release: no MouseUp comes
+				Choose(view, "menuBackColorWhite");
+				Reflect.Mouse(view, "FormView_MouseDown", MouseButtons.Right);
+				Assert.IsTrue(Reflect.Get<System.Windows.Forms.Timer>(view, "timerRight").Enabled, "hold " + hold);
+				Reflect.Click(view, "timerRight_Tick");
+			}
+		}
+
 		[Test]
 		public void JumpsByThePageJumpUnitAndToAGivenPage()
 		{
@@ -139,6 +175,9 @@ namespace ComicBrowser.Tests
 			Assert.AreEqual(-view.Height / 2 - 20, picture.Top);
 			Reflect.Mouse(view, "FormView_MouseWheel", MouseButtons.None, 120);
 			Assert.AreEqual(-view.Height / 2, picture.Top);
+			Reflect.Click(view, "menuScrollByPage_Click");     // by the screen, as the page load sets it
+			Reflect.Key(view, Keys.Down);
+			Assert.AreEqual(-view.Height / 2 - view.Height, picture.Top);
 
 			// the edges: down stops at the bottom, up at the top
 			Assert.IsTrue((bool)Reflect.Call(view, "Scroll", enumDirection.down, 5000));
@@ -196,7 +235,7 @@ namespace ComicBrowser.Tests
 		[Test]
 		public void ViewModesAndTwoPageModes()
 		{
-			view = Viewer.Open(Book(new Size(40, 60), new Size(40, 60), new Size(90, 60)));
+			view = Viewer.Open(Book(new Size(40, 60), new Size(40, 60), new Size(40, 60), new Size(90, 60)));
 			Size[] sizes = { new Size(512, 768), new Size(1024, 1536), new Size(40, 60), new Size(40, 60) };
 			foreach (Size size in sizes)
 			{
@@ -215,17 +254,20 @@ namespace ComicBrowser.Tests
 			Assert.AreEqual(Color.Red.ToArgb(), Viewer.Shown(view).GetPixel(5, 5).ToArgb());
 			Reflect.Click(view, "menuNextPageLeft_Click");
 
-			Reflect.Key(view, Keys.P);                         // auto: a landscape page stands alone
+			Reflect.Key(view, Keys.P);                         // auto: a landscape page stands alone, and so the page before it
 			StringAssert.EndsWith(" *", Viewer.Label(view));
 			Assert.AreEqual(new Size(80, 60), Viewer.Shown(view).Size);
 			Reflect.Key(view, Keys.Space);
-			Assert.AreEqual("[3/3]", Page(view));
-			Assert.AreEqual(new Size(90, 60), Viewer.Shown(view).Size);
-			Reflect.Key(view, Keys.Right);                     // back to the start of the spread before
-			Assert.AreEqual("[1/3]", Page(view));
-			Reflect.Call(view, "LoadImage", 1);
+			Assert.AreEqual("[3/4]", Page(view));
 			Assert.AreEqual(new Size(40, 60), Viewer.Shown(view).Size);
-			Reflect.Call(view, "LoadImage", 0);
+			Reflect.Key(view, Keys.Space);
+			Assert.AreEqual("[4/4]", Page(view));
+			Assert.AreEqual(new Size(90, 60), Viewer.Shown(view).Size);
+			Reflect.Key(view, Keys.Right);                     // back to the spreads paging forward showed
+			Assert.AreEqual("[3/4]", Page(view));
+			Assert.AreEqual(new Size(40, 60), Viewer.Shown(view).Size);
+			Reflect.Key(view, Keys.Right);
+			Assert.AreEqual("[1/4]", Page(view));
 
 			Reflect.Key(view, Keys.P);                         // the same page twice
 			Assert.AreEqual(new Size(80, 60), Viewer.Shown(view).Size);
@@ -399,6 +441,7 @@ namespace ComicBrowser.Tests
 			Assert.AreEqual(20, view.scrollUnit);
 			Assert.AreEqual(15, view.cacheCount);
 			Assert.AreEqual("漫画", view.linkName);
+			Assert.AreEqual(folder, view.susiePluginFolder);  // what the dialog shows when it opens again
 			Assert.AreEqual(enumHavePriority.Susie, view.havePriority);
 
 			// the read-ahead cache stops at once, pages still turn; the jump unit and the reset per page apply

@@ -701,6 +701,7 @@ namespace ComicBrowser
 				}
 			}
 			myConfigFile.SetConfigValue("susiePluginFolder",weightS);
+			formView.susiePluginFolder = weightS;
 
 			if( this.checkHavePriorityInner.Checked == true ){
 				weightS   = "0";

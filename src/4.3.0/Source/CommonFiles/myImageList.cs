@@ -107,8 +107,12 @@ namespace ComicBrowser
 			int position = currentPosition - n;
 			if(twoPage == enumTwoPage.auto)
 			{
+				// 縦長の画像は先頭か横長の画像の次から２枚ずつ組になる
+				int start = currentPosition;
+				while(start > 0 && !IsWide(start - 1))
+					start--;
 				position = currentPosition - 1;
-				if(position > 0 && !IsWide(position) && !IsWide(position - 1))
+				if(position > start && (currentPosition - start) % 2 == 0)
 					position--;
 			}
 			if(position < 0)
