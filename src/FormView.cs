@@ -4508,11 +4508,11 @@ namespace ComicBrowser
                             case enumTwoPage.auto:
                                 if (nextPage == enumNextPage.Left)
                                 {
-                                    scrolleddown = Scroll(enumDirection.right, scrollX);
+                                    scrolleddown = Scroll(enumDirection.left, scrollX);
                                 }
                                 else if (nextPage == enumNextPage.Right)
                                 {
-                                    scrolleddown = Scroll(enumDirection.left, scrollX);
+                                    scrolleddown = Scroll(enumDirection.right, scrollX);
                                 }
                                 break;
                             case enumTwoPage.same:
@@ -4668,11 +4668,11 @@ namespace ComicBrowser
                     case enumTwoPage.auto:
                         if (nextPage == enumNextPage.Left)
                         {
-                            scrolled = Scroll(enumDirection.right, scrollX);
+                            scrolled = Scroll(enumDirection.left, scrollX);
                         }
                         else if (nextPage == enumNextPage.Right)
                         {
-                            scrolled = Scroll(enumDirection.left, scrollX);
+                            scrolled = Scroll(enumDirection.right, scrollX);
                         }
                         break;
                     case enumTwoPage.same:

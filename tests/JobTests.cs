@@ -276,6 +276,21 @@ namespace ComicBrowser.Tests
 			Assert.AreEqual(new Size(20, 120), Viewer.Shown(view).Size);
 			Reflect.Key(view, Keys.P);
 			Assert.AreEqual(enumTwoPage.none, Reflect.Get<enumTwoPage>(view, "twoPage"));
+
+			// spreads wider than the screen open at their right edge: Space and auto paging show the left half first
+			Viewer.Close(view);
+			view = Viewer.Open(Book(new Size[6].Populate(new Size(700, 100))));
+			Reflect.Key(view, Keys.P);
+			Assert.AreEqual(view.Width - 1400, Picture(view).Left);
+			Reflect.Key(view, Keys.Space);
+			Assert.AreEqual("[1/6]", Page(view));
+			Assert.AreEqual(0, Picture(view).Left);
+			Reflect.Key(view, Keys.Space);
+			Assert.AreEqual("[3/6]", Page(view));
+			Reflect.Set(view, "autoPage", true);
+			Reflect.Click(view, "timerAutoPage_Tick");
+			Assert.AreEqual("[3/6]", Page(view));
+			Assert.AreEqual(0, Picture(view).Left);
 		}
 
 		[Test]
