@@ -65,6 +65,7 @@ namespace ComicBrowser.Tests
 			myBookmark newest = (myBookmark)bookmarks[9];
 			Assert.AreEqual(2, newest.StartPage);
 			Assert.AreEqual(first, newest.FullPathName);
+			Assert.AreEqual(Path.GetFileName(Path.GetDirectoryName(first)), newest.FileName);   // titled by its folder, as when added
 			view.Dispose();
 		}
 	}

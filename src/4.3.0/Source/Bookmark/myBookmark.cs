@@ -42,7 +42,10 @@ namespace ComicBrowser
 				isArchive = false;
 			}
 			fullPathName = savestring.Substring(7,savestring.Length-7);
-			fileName = myUtility.GetFileName(ref fullPathName);
+			if(isArchive == true)
+				fileName = myUtility.GetFileName(ref fullPathName);
+			else
+				fileName = myUtility.GetParentFolderName(ref fullPathName);
 		}
 
 		public myBookmark(int StartPage, bool IsArchive, string FullPathName)
