@@ -693,7 +693,7 @@ namespace ComicBrowser
 			// 
 			this.menuEffectUnnoise2.Index = 8;
 			this.menuEffectUnnoise2.Text = "ノイズ除去";
-			this.menuEffectUnnoise2.Click += new System.EventHandler(this.menuEffectUnnoize2_Click);
+			this.menuEffectUnnoise2.Click += new System.EventHandler(this.menuEffectUnnoise2_Click);
 			// 
 			// menuEffectGray
 			// 
@@ -4808,7 +4808,7 @@ namespace ComicBrowser
             LoadImage(imagelist.GetCurrentPosition());
         }
 
-        private void menuEffectUnnoize2_Click(object sender, System.EventArgs e)
+        private void menuEffectUnnoise2_Click(object sender, System.EventArgs e)
         {
             SetEffect(enumEffect.unnoise2);
             LoadImage(imagelist.GetCurrentPosition());

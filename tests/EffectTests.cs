@@ -82,7 +82,7 @@ namespace ComicBrowser.Tests
 				Expect(Viewer.Shown(view), beside, 91, 91, 91, "sharp1");
 				Reflect.Click(view, "menuEffectSharp2_Click");
 				Expect(Viewer.Shown(view), beside, 81, 81, 81, "sharp2");
-				Reflect.Click(view, "menuEffectUnnoize2_Click");
+				Reflect.Click(view, "menuEffectUnnoise2_Click");
 				Expect(Viewer.Shown(view), dot, 100, 100, 100, "unnoise2");
 				Reflect.Click(view, "menuEffectUnnoise1_Click");
 				Expect(Viewer.Shown(view), dot, 177, 177, 177, "unnoise1");
