@@ -40,7 +40,7 @@ namespace ComicBrowser
         private System.Windows.Forms.NumericUpDown updownCacheCount;
         private System.Windows.Forms.CheckBox checkCacheOn;
         private System.Windows.Forms.NumericUpDown updownScrollUnit;
-        private System.Windows.Forms.Button buttonLinkResist;
+        private System.Windows.Forms.Button buttonLinkRegister;
         private System.Windows.Forms.TextBox textLinkName;
         private System.Windows.Forms.ToolTip toolTipOption;
         private System.Windows.Forms.NumericUpDown updownContextMenuWait;
@@ -48,7 +48,7 @@ namespace ComicBrowser
         private System.Windows.Forms.NumericUpDown updownPageJumpUnit;
         private System.Windows.Forms.CheckBox checkHavePriorityInner;
         private System.Windows.Forms.GroupBox groupSpeedup;
-        private System.Windows.Forms.Button buttonImageCacheResist;
+        private System.Windows.Forms.Button buttonImageCacheRegister;
         private System.Windows.Forms.Label label7;
         /// <summary>
         /// 必要なデザイナ変数です。
@@ -75,11 +75,11 @@ namespace ComicBrowser
 				this.checkInitializeEffect.Checked = false;
 			}
 			/// コンテキスト・メニューの表示までの時間
-			float weightT = formView.contextMenuWait;
-			if(weightT < 0.1f || 1.0f < weightT ){
-				weightT = 0.2f;
+			float menuWait = formView.contextMenuWait;
+			if(menuWait < 0.1f || 1.0f < menuWait ){
+				menuWait = 0.2f;
 			}
-			this.updownContextMenuWait.Value = (decimal)weightT;
+			this.updownContextMenuWait.Value = (decimal)menuWait;
 			/// 移動ページ数
 			int scrollUnitT = formView.pageJumpUnit;
 			if(scrollUnitT < 1 || 50 < scrollUnitT ){
@@ -99,23 +99,23 @@ namespace ComicBrowser
 				this.checkCacheOn.Checked = false;
 			}
 			/// キャッシュ数
-			int weightI = formView.cacheCount;
-			if(weightI < 6 || 20 < weightI ){
-				weightI = 10;
+			int cacheCount = formView.cacheCount;
+			if(cacheCount < 6 || 20 < cacheCount ){
+				cacheCount = 10;
 			}
-			this.updownCacheCount.Value = weightI;
+			this.updownCacheCount.Value = cacheCount;
 			/// ショートカット名
-			string weightS = formView.linkName;
-			if(weightS == ""){ 
-				weightS = "ComicBrowser";
+			string linkName = formView.linkName;
+			if(linkName == ""){ 
+				linkName = "ComicBrowser";
 			}
-			this.textLinkName.Text = weightS;
+			this.textLinkName.Text = linkName;
 			/// プラグインフォルダ名
-			string weightS2 = formView.susiePluginFolder;
-			if(weightS2 == ""){ 
-				weightS2 = System.Windows.Forms.Application.StartupPath;
+			string pluginFolder = formView.susiePluginFolder;
+			if(pluginFolder == ""){ 
+				pluginFolder = System.Windows.Forms.Application.StartupPath;
 			}
-			this.textSusiePluginFolder.Text = weightS2;
+			this.textSusiePluginFolder.Text = pluginFolder;
 			/// 内部デコーダ優先フラグ
 			if( formView.havePriority == enumHavePriority.Inner){
 				this.checkHavePriorityInner.Checked = true;
@@ -181,9 +181,9 @@ namespace ComicBrowser
             this.pageGeneral = new System.Windows.Forms.TabPage();
             this.groupSpeedup = new System.Windows.Forms.GroupBox();
             this.label7 = new System.Windows.Forms.Label();
-            this.buttonImageCacheResist = new System.Windows.Forms.Button();
+            this.buttonImageCacheRegister = new System.Windows.Forms.Button();
             this.groupBox1 = new System.Windows.Forms.GroupBox();
-            this.buttonLinkResist = new System.Windows.Forms.Button();
+            this.buttonLinkRegister = new System.Windows.Forms.Button();
             this.textLinkName = new System.Windows.Forms.TextBox();
             this.label3 = new System.Windows.Forms.Label();
             this.groupThread = new System.Windows.Forms.GroupBox();
@@ -247,7 +247,7 @@ namespace ComicBrowser
             // groupSpeedup
             // 
             this.groupSpeedup.Controls.Add(this.label7);
-            this.groupSpeedup.Controls.Add(this.buttonImageCacheResist);
+            this.groupSpeedup.Controls.Add(this.buttonImageCacheRegister);
             this.groupSpeedup.Location = new System.Drawing.Point(280, 208);
             this.groupSpeedup.Name = "groupSpeedup";
             this.groupSpeedup.Size = new System.Drawing.Size(248, 72);
@@ -263,19 +263,19 @@ namespace ComicBrowser
             this.label7.TabIndex = 4;
             this.label7.Text = "ネイティブイメージキャッシュに登録して初回起動を高速化 (Ngen.exe)";
             // 
-            // buttonImageCacheResist
+            // buttonImageCacheRegister
             // 
-            this.buttonImageCacheResist.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.buttonImageCacheResist.Location = new System.Drawing.Point(184, 24);
-            this.buttonImageCacheResist.Name = "buttonImageCacheResist";
-            this.buttonImageCacheResist.Size = new System.Drawing.Size(48, 22);
-            this.buttonImageCacheResist.TabIndex = 3;
-            this.buttonImageCacheResist.Text = "登録";
-            this.buttonImageCacheResist.Click += new System.EventHandler(this.buttonImageCacheResist_Click);
+            this.buttonImageCacheRegister.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.buttonImageCacheRegister.Location = new System.Drawing.Point(184, 24);
+            this.buttonImageCacheRegister.Name = "buttonImageCacheRegister";
+            this.buttonImageCacheRegister.Size = new System.Drawing.Size(48, 22);
+            this.buttonImageCacheRegister.TabIndex = 3;
+            this.buttonImageCacheRegister.Text = "登録";
+            this.buttonImageCacheRegister.Click += new System.EventHandler(this.buttonImageCacheRegister_Click);
             // 
             // groupBox1
             // 
-            this.groupBox1.Controls.Add(this.buttonLinkResist);
+            this.groupBox1.Controls.Add(this.buttonLinkRegister);
             this.groupBox1.Controls.Add(this.textLinkName);
             this.groupBox1.Controls.Add(this.label3);
             this.groupBox1.Location = new System.Drawing.Point(280, 8);
@@ -285,15 +285,15 @@ namespace ComicBrowser
             this.groupBox1.TabStop = false;
             this.groupBox1.Text = "ショートカットを「送る」に登録";
             // 
-            // buttonLinkResist
+            // buttonLinkRegister
             // 
-            this.buttonLinkResist.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.buttonLinkResist.Location = new System.Drawing.Point(184, 56);
-            this.buttonLinkResist.Name = "buttonLinkResist";
-            this.buttonLinkResist.Size = new System.Drawing.Size(48, 22);
-            this.buttonLinkResist.TabIndex = 2;
-            this.buttonLinkResist.Text = "登録";
-            this.buttonLinkResist.Click += new System.EventHandler(this.buttonLinkResist_Click);
+            this.buttonLinkRegister.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.buttonLinkRegister.Location = new System.Drawing.Point(184, 56);
+            this.buttonLinkRegister.Name = "buttonLinkRegister";
+            this.buttonLinkRegister.Size = new System.Drawing.Size(48, 22);
+            this.buttonLinkRegister.TabIndex = 2;
+            this.buttonLinkRegister.Text = "登録";
+            this.buttonLinkRegister.Click += new System.EventHandler(this.buttonLinkRegister_Click);
             // 
             // textLinkName
             // 
@@ -644,28 +644,28 @@ namespace ComicBrowser
 
 		private void buttonUpdate_Click(object sender, System.EventArgs e)
 		{
-			string weightS;
+			string settingValue;
 			
 			if( this.checkInitializeZoomRotate.Checked == true ){
-				weightS   = "1";
+				settingValue   = "1";
 				formView.initializeZoomRotate = true;
 			}else{
-				weightS   = "0";
+				settingValue   = "0";
 				formView.initializeZoomRotate = false;
 			}
-			myConfigFile.SetConfigValue("initializeZoomRotate",weightS);
+			myConfigFile.SetConfigValue("initializeZoomRotate",settingValue);
 			if( this.checkInitializeEffect.Checked == true ){
-				weightS   = "1";
+				settingValue   = "1";
 				formView.initializeEffect = true;
 			}else{
-				weightS   = "0";
+				settingValue   = "0";
 				formView.initializeEffect = false;
 			}
-			myConfigFile.SetConfigValue("initializeEffect",weightS);
+			myConfigFile.SetConfigValue("initializeEffect",settingValue);
 
-			float weightF = (float)this.updownContextMenuWait.Value;
-			formView.contextMenuWait = weightF ;
-			myConfigFile.SetConfigValue("contextMenuWait",weightF.ToString());
+			float menuWait = (float)this.updownContextMenuWait.Value;
+			formView.contextMenuWait = menuWait ;
+			myConfigFile.SetConfigValue("contextMenuWait",menuWait.ToString());
 
 			int scrollUnitT = (int)this.updownScrollUnit.Value;
 			formView.scrollUnit = scrollUnitT;
@@ -676,41 +676,41 @@ namespace ComicBrowser
 			formView.pageJumpUnit = scrollUnitT;
 
 			if( this.checkCacheOn.Checked == true ){
-				weightS   = "1";
+				settingValue   = "1";
 				formView.paramCacheOn = enumCacheOn.on;
 			}else{
-				weightS   = "0";
+				settingValue   = "0";
 				formView.paramCacheOn = enumCacheOn.off;
 			}
-			myConfigFile.SetConfigValue("cacheOn",weightS);		
-			int weightI = (int)this.updownCacheCount.Value;
-			myConfigFile.SetConfigValue("cacheCount",weightI.ToString());
-			formView.cacheCount = weightI;
+			myConfigFile.SetConfigValue("cacheOn",settingValue);		
+			int cacheCount = (int)this.updownCacheCount.Value;
+			myConfigFile.SetConfigValue("cacheCount",cacheCount.ToString());
+			formView.cacheCount = cacheCount;
 
 			myConfigFile.SetConfigValue("linkName",this.textLinkName.Text);
 			formView.linkName = this.textLinkName.Text;
 		
 			if( this.textSusiePluginFolder.Text == null){
-				weightS    = "";
+				settingValue    = "";
 			}else{
-				weightS    = this.textSusiePluginFolder.Text;
-				if(1 < weightS.Length){
-					if(weightS.Substring(weightS.Length -1,1) == "\\"){
-						weightS    = weightS.Substring(0,weightS.Length-1);
+				settingValue    = this.textSusiePluginFolder.Text;
+				if(1 < settingValue.Length){
+					if(settingValue.Substring(settingValue.Length -1,1) == "\\"){
+						settingValue    = settingValue.Substring(0,settingValue.Length-1);
 					}
 				}
 			}
-			myConfigFile.SetConfigValue("susiePluginFolder",weightS);
-			formView.susiePluginFolder = weightS;
+			myConfigFile.SetConfigValue("susiePluginFolder",settingValue);
+			formView.susiePluginFolder = settingValue;
 
 			if( this.checkHavePriorityInner.Checked == true ){
-				weightS   = "0";
+				settingValue   = "0";
 				formView.havePriority = enumHavePriority.Inner;
 			}else{
-				weightS   = "1";
+				settingValue   = "1";
 				formView.havePriority = enumHavePriority.Susie;
 			}
-			myConfigFile.SetConfigValue("havePriority",weightS);
+			myConfigFile.SetConfigValue("havePriority",settingValue);
 			
 			this.DialogResult = DialogResult.OK;
 			this.Close();
@@ -719,7 +719,7 @@ namespace ComicBrowser
 		/// <summary>
 		/// 「送る」へショートカットを登録する
 		/// </summary>
-		private void buttonLinkResist_Click(object sender, System.EventArgs e)
+		private void buttonLinkRegister_Click(object sender, System.EventArgs e)
 		{
 			if(this.textLinkName.Text == ""){
 				MessageBox.Show("ショートカット名を入力して下さい。","Comic Browser",MessageBoxButtons.OK,MessageBoxIcon.Information);
@@ -756,7 +756,7 @@ namespace ComicBrowser
 		/// <summary>
 		/// ネイティブイメージキャッシュにComicBrowserを登録する
 		/// </summary>
-		private void buttonImageCacheResist_Click(object sender, System.EventArgs e)
+		private void buttonImageCacheRegister_Click(object sender, System.EventArgs e)
 		{
 			ProcessStartInfo psi	= new ProcessStartInfo();
 			psi.FileName            = Path.Combine(System.Runtime.InteropServices.RuntimeEnvironment.GetRuntimeDirectory(), "ngen.exe");

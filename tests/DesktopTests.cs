@@ -51,13 +51,13 @@ namespace ComicBrowser.Tests
 				TextBox name = Reflect.Get<TextBox>(option, "textLinkName");
 				name.Text = "";
 				Dialog.Answer(DialogResult.OK);
-				Reflect.Call(option, "buttonLinkResist_Click", null, EventArgs.Empty);
+				Reflect.Call(option, "buttonLinkRegister_Click", null, EventArgs.Empty);
 				Assert.AreEqual("ショートカット名を入力して下さい。", Dialog.Seen[0]);
 				Assert.IsEmpty(Directory.GetFiles(folder));
 
 				name.Text = "漫画";
 				Dialog.Answer(DialogResult.OK);
-				Reflect.Call(option, "buttonLinkResist_Click", null, EventArgs.Empty);
+				Reflect.Call(option, "buttonLinkRegister_Click", null, EventArgs.Empty);
 				Assert.AreEqual("登録しました。", Dialog.Seen[1]);
 
 				byte[] link = File.ReadAllBytes(Path.Combine(folder, "漫画.lnk"));
@@ -100,7 +100,7 @@ namespace ComicBrowser.Tests
 			try
 			{
 				Dialog.Answer(DialogResult.OK);
-				Reflect.Call(option, "buttonImageCacheResist_Click", null, EventArgs.Empty);
+				Reflect.Call(option, "buttonImageCacheRegister_Click", null, EventArgs.Empty);
 				Assert.AreEqual("ネイティブイメージキャッシュへの登録に成功しました。", Dialog.Seen[0]);
 			}
 			finally
