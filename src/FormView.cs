@@ -1407,15 +1407,14 @@ namespace ComicBrowser
             dbgcount++;
             GraphicsPath myGraphicsPath = new GraphicsPath();
 
-            string strString = stringInformation;
             FontFamily fontFamily = new FontFamily("MS UI Gothic");
-            int nFontStyle = 1;
+            int nFontStyle = (int)FontStyle.Bold;
             int nEmSize = 14;
             PointF pointOrigin = new PointF(0.0f, 0.0f);
             StringFormat strFormat = new StringFormat(StringFormat.GenericDefault);
             
             // GraphicsPath に、文字列を追加します。
-			myGraphicsPath.AddString(strString, fontFamily, nFontStyle, nEmSize, pointOrigin,
+			myGraphicsPath.AddString(stringInformation, fontFamily, nFontStyle, nEmSize, pointOrigin,
 				strFormat);
 
 			// ラベルの文字色を背景と同じ色にしておきます。
@@ -1746,7 +1745,6 @@ namespace ComicBrowser
             int count=0;
             myBookmark book = null;
             string item;
-            int num;
             // 栞の項目を設定する
             if (bookmarks != null)
             {
@@ -1754,8 +1752,7 @@ namespace ComicBrowser
                 {
                     count++;
                     book = (myBookmark)(bookmarks[ii]);
-                    num = book.StartPage;
-                    item = num.ToString() + "ページ : " + book.FileName;
+                    item = book.StartPage.ToString() + "ページ : " + book.FileName;
                     switch (count)
                     {
                         case 1:
@@ -2262,7 +2259,7 @@ namespace ComicBrowser
                     {
                         this.h = Height;
                     }
-                    this.w = (int)picWidth * this.h / picHeight;
+                    this.w = picWidth * this.h / picHeight;
                 }
                 else
                 {
@@ -2280,7 +2277,7 @@ namespace ComicBrowser
                 {
                     this.h = Height;
                 }
-                this.w = (int)picWidth * this.h / picHeight;
+                this.w = picWidth * this.h / picHeight;
             }
             else if (view == enumView.Original)
             {
@@ -2290,7 +2287,7 @@ namespace ComicBrowser
             else if (view == enumView.FitToWidth)
             {
                 this.w = Width;
-                this.h = (int)picHeight * this.w / picWidth;
+                this.h = picHeight * this.w / picWidth;
             }
             else if (view == enumView.FitToScreen)
             {
@@ -2306,13 +2303,13 @@ namespace ComicBrowser
                     {
                         this.h = Height;
                     }
-                    this.w = (int)picWidth * this.h / picHeight;
+                    this.w = picWidth * this.h / picHeight;
                 }
                 else
                 {
                     // 幅優先
                     this.w = Width;
-                    this.h = (int)picHeight * this.w / picWidth;
+                    this.h = picHeight * this.w / picWidth;
                 }
             }
 
@@ -2336,7 +2333,7 @@ namespace ComicBrowser
                     Graphics gr = Graphics.FromImage(wbitmapView);
                     gr.InterpolationMode = (InterpolationMode)quality;
                     this.w = (int)(this.w * wratio);
-                    this.h = (int)((float)this.h * (1.0-headerRatio) * wratio) - 1;
+                    this.h = (int)(this.h * (1.0-headerRatio) * wratio) - 1;
                     gr.DrawImage(wlImage, new Rectangle(0, 0, this.w, this.h),
                         new Rectangle(0, (int)(picHeight * headerRatio / 2.0f),
                         picWidth, (int)(picHeight * (1.0f - headerRatio))),
@@ -2359,14 +2356,14 @@ namespace ComicBrowser
                     Graphics gr = Graphics.FromImage(wbitmapView);
                     gr.InterpolationMode = (InterpolationMode)quality;
                     this.w = (int)(this.w * wratio);
-                    this.h = (int)((float)this.h * (1.0-headerRatio) * wratio) - 1;
+                    this.h = (int)(this.h * (1.0-headerRatio) * wratio) - 1;
                     gr.DrawImage(wlImage, new Rectangle(0, 0, this.w, this.h),
                         new Rectangle(0, (int)(picHeight * headerRatio / 2.0f),
                         picWidth, (int)(picHeight * (1.0f - headerRatio))),
                             GraphicsUnit.Pixel);
                 }
             }
-            if ((int)effect != (int) enumEffect.none)
+            if (effect != enumEffect.none)
             {
                 LoadEffect(ref wbitmapView, effect);
             }
@@ -2893,9 +2890,9 @@ namespace ComicBrowser
                     FormView.BITMAPFILEHEADER* bmfh = (FormView.BITMAPFILEHEADER*)ptr;
                     FormView.BITMAPINFOHEADER* bmih = (FormView.BITMAPINFOHEADER*)(ptr + sizeof(FormView.BITMAPFILEHEADER));
 
-                    int offset = (int)(*bmfh).bfOffBits; // ビットマップデータの開始位置
-                    int bmpWidth = (*bmih).biWidth * 4; // データ幅は4の倍数
-                    int bmpHeight = (*bmih).biHeight;
+                    int offset = (int)bmfh->bfOffBits; // ビットマップデータの開始位置
+                    int bmpWidth = bmih->biWidth * 4; // データ幅は4の倍数
+                    int bmpHeight = bmih->biHeight;
 
                     for (int jj = 0; jj < offset; jj++)
                     {
@@ -2984,9 +2981,9 @@ namespace ComicBrowser
                                     int gwS = 0;
                                     int gwI = 0;
 
-                                    gwB = (int)(x / 8);
-                                    gwG = (int)(y / 8);
-                                    gwR = (int)(z / 8);
+                                    gwB = x / 8;
+                                    gwG = y / 8;
+                                    gwR = z / 8;
                                     FormView.RGBtoHSI(gwR, gwG, gwB,
                                         out gwH, out gwS, out gwI);
                                     gwI = 255;
@@ -3005,9 +3002,9 @@ namespace ComicBrowser
                                     double u2;
                                     double v2;
 
-                                    gwB = (int)(x / 8);
-                                    gwG = (int)(y / 8);
-                                    gwR = (int)(z / 8);
+                                    gwB = x / 8;
+                                    gwG = y / 8;
+                                    gwR = z / 8;
                                     FormView.RGBtoYUV(gwR, gwG, gwB, out y2, out u2, out v2);
                                     gwB = (int)(y2 * 240d / 255d);
                                     gwG = (int)(y2 * 200d / 255d);
@@ -3022,14 +3019,14 @@ namespace ComicBrowser
                                     int gwR;
                                     int gwG;
                                     int gwB;
-                                    gwB = (int)(x / 500) * 500 / 8;
-                                    gwG = (int)(y / 350) * 350 / 8;
-                                    gwR = (int)(z / 150) * 150 / 8;
+                                    gwB = (x / 500) * 500 / 8;
+                                    gwG = (y / 350) * 350 / 8;
+                                    gwR = (z / 150) * 150 / 8;
                                     datanew[offset + jj * bmpWidth + ii] = (byte)(gwB);
                                     datanew[offset + jj * bmpWidth + ii + 1] = (byte)(gwG);
                                     datanew[offset + jj * bmpWidth + ii + 2] = (byte)(gwR);
                                 }
-                                datanew[offset + jj * bmpWidth + ii + 3] = (byte)(data[offset + jj * bmpWidth + ii + 3]);
+                                datanew[offset + jj * bmpWidth + ii + 3] = data[offset + jj * bmpWidth + ii + 3];
                             }
                             else
                             {
@@ -3060,9 +3057,9 @@ namespace ComicBrowser
                     FormView.BITMAPFILEHEADER* bmfh = (FormView.BITMAPFILEHEADER*)ptr;
                     FormView.BITMAPINFOHEADER* bmih = (FormView.BITMAPINFOHEADER*)(ptr + sizeof(FormView.BITMAPFILEHEADER));
 
-                    int offset = (int)(*bmfh).bfOffBits; // ビットマップデータの開始位置
-                    int bmpWidth = (*bmih).biWidth * 4; // データ幅は4の倍数
-                    int bmpHeight = (*bmih).biHeight;
+                    int offset = (int)bmfh->bfOffBits; // ビットマップデータの開始位置
+                    int bmpWidth = bmih->biWidth * 4; // データ幅は4の倍数
+                    int bmpHeight = bmih->biHeight;
 
                     for (int jj = 0; jj < offset; jj++)
                     {
@@ -3120,7 +3117,7 @@ namespace ComicBrowser
                                     datanew[offset + jj * bmpWidth + ii + 1] = (byte)GetMedian(ref gArray);
                                     datanew[offset + jj * bmpWidth + ii + 2] = (byte)GetMedian(ref rArray);
                                 }
-                                datanew[offset + jj * bmpWidth + ii + 3] = (byte)(data[offset + jj * bmpWidth + ii + 3]);
+                                datanew[offset + jj * bmpWidth + ii + 3] = data[offset + jj * bmpWidth + ii + 3];
                             }
                             else
                             {
@@ -3152,9 +3149,9 @@ namespace ComicBrowser
                     FormView.BITMAPFILEHEADER* bmfh = (FormView.BITMAPFILEHEADER*)ptr;
                     FormView.BITMAPINFOHEADER* bmih = (FormView.BITMAPINFOHEADER*)(ptr + sizeof(FormView.BITMAPFILEHEADER));
 
-                    int offset = (int)(*bmfh).bfOffBits; // ビットマップデータの開始位置
-                    int dataWidth = (*bmih).biWidth * 4; // 1ピクセル当たり4byte
-                    int dataHeight = (*bmih).biHeight;
+                    int offset = (int)bmfh->bfOffBits; // ビットマップデータの開始位置
+                    int dataWidth = bmih->biWidth * 4; // 1ピクセル当たり4byte
+                    int dataHeight = bmih->biHeight;
 
                     //ヘッダ部分はそのままコピー
                     for (int jj = 0; jj < offset; jj++)
@@ -3201,7 +3198,7 @@ namespace ComicBrowser
                                     datanew[offset + jj * dataWidth + ii] = (byte)(gray);
                                     datanew[offset + jj * dataWidth + ii + 1] = (byte)(gray);
                                     datanew[offset + jj * dataWidth + ii + 2] = (byte)(gray);
-                                    datanew[offset + jj * dataWidth + ii + 3] = (byte)(data[offset + jj * dataWidth + ii + 3]);
+                                    datanew[offset + jj * dataWidth + ii + 3] = data[offset + jj * dataWidth + ii + 3];
                                 }
                             }
                         }
@@ -3240,7 +3237,7 @@ namespace ComicBrowser
                                 datanew[offset + jj * dataWidth + ii] = (byte)(b);
                                 datanew[offset + jj * dataWidth + ii + 1] = (byte)(g);
                                 datanew[offset + jj * dataWidth + ii + 2] = (byte)(r);
-                                datanew[offset + jj * dataWidth + ii + 3] = (byte)(data[offset + jj * dataWidth + ii + 3]);
+                                datanew[offset + jj * dataWidth + ii + 3] = data[offset + jj * dataWidth + ii + 3];
                             }
                         }
                     }
