@@ -184,13 +184,11 @@ namespace ComicBrowser
 
 		public void GetFileInformation(string FileName, string Extension)
 		{
-			string wrkstr = FileName;
-			string archiveExtension = Extension;
-			if(archiveExtension == "zip")
+			if(Extension == "zip")
 			{
 				int wrkint;
 
-				IntPtr hArc = UnZipOpenArchive(IntPtr.Zero,FileName,(uint)256);
+				IntPtr hArc = UnZipOpenArchive(IntPtr.Zero,FileName,256);
 				INDIVIDUALINFO sp = new INDIVIDUALINFO();
 				int unzipint = UnZipFindFirst(hArc,"*.*",ref sp);
 
@@ -213,14 +211,14 @@ namespace ComicBrowser
 				UnZipCloseArchive(hArc);
 			}
 
-			if(archiveExtension == "lzh")
+			if(Extension == "lzh")
 			{
 				bool orgCursorMode;
 				orgCursorMode = UnlhaGetCursorMode();
 				if(orgCursorMode == true)
 					UnlhaSetCursorMode(false);
 
-				IntPtr hArc = UnlhaOpenArchive(IntPtr.Zero,wrkstr,0);
+				IntPtr hArc = UnlhaOpenArchive(IntPtr.Zero,FileName,0);
 				INDIVIDUALINFO sp = new INDIVIDUALINFO();
 				if(UnlhaFindFirst(hArc,"*.*",ref sp) == -1) return;
 				do
@@ -244,14 +242,14 @@ namespace ComicBrowser
 					UnlhaSetCursorMode(true);
 			}
 
-			if(archiveExtension == "rar")
+			if(Extension == "rar")
 			{
 				bool orgCursorMode;
 				orgCursorMode = UnrarGetCursorMode();
 				if(orgCursorMode == true)
 					UnrarSetCursorMode(false);
 				
-				IntPtr hArc = UnrarOpenArchive(IntPtr.Zero,wrkstr,0);
+				IntPtr hArc = UnrarOpenArchive(IntPtr.Zero,FileName,0);
 				INDIVIDUALINFO sp = new INDIVIDUALINFO();
 				if(UnrarFindFirst(hArc,"*.*",ref sp) == -1) return;
 				do
@@ -276,11 +274,11 @@ namespace ComicBrowser
 			}
 
 
-			if(archiveExtension == "gca")
+			if(Extension == "gca")
 			{
 				int wrkint;
 
-				IntPtr hArc = UnGCAOpenArchive(IntPtr.Zero,FileName,(uint)256);
+				IntPtr hArc = UnGCAOpenArchive(IntPtr.Zero,FileName,256);
 				INDIVIDUALINFO sp = new INDIVIDUALINFO();
 				int unzipint = UnGCAFindFirst(hArc,"*.*",ref sp);
 
