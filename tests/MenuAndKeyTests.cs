@@ -9,9 +9,9 @@ using NUnit.Framework;
 
 namespace ComicBrowser.Tests
 {
-	// The viewer's own jobs, driven through FormView's handlers as the menus and keys call them.
+	// The viewer's menus, keys and dialogs, driven through FormView's handlers as the menus and keys call them.
 	[TestFixture]
-	public class JobTests : Fixture
+	public class MenuAndKeyTests : Fixture
 	{
 		FormView view;
 
