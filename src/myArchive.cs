@@ -46,13 +46,13 @@ namespace ComicBrowser
 		[DllImport("UNZIP32",CharSet=CharSet.Ansi)]
 		private static extern int UnZipFindFirst(IntPtr _harc, string _szWildName, ref INDIVIDUALINFO lpSubInfo);
 
-		[DllImport("UNZip32",CharSet=CharSet.Ansi)]
+		[DllImport("UNZIP32",CharSet=CharSet.Ansi)]
 		private static extern int UnZipGetFileName(IntPtr _harc,System.Text.StringBuilder _lpBuffer,int _nsize);
 
-		[DllImport("UNZip32",CharSet=CharSet.Ansi)]
+		[DllImport("UNZIP32",CharSet=CharSet.Ansi)]
 		private static extern int UnZipGetOriginalSize(IntPtr _harc);
 
-		[DllImport("UNZip32",CharSet=CharSet.Ansi)]
+		[DllImport("UNZIP32",CharSet=CharSet.Ansi)]
 		private static extern int UnZipCloseArchive(IntPtr _harc);
 
 		[DllImport("UNZIP32",CharSet=CharSet.Ansi)]

@@ -1,6 +1,6 @@
 /*
  * Stand-in for the Windows "common archiver" DLLs UNZIP32, UNLHA32, UNRAR32 and UNGCA32, which
- * myArchive calls. Built as libUNZIP32.so (and libUNZip32.so, libUNLHA32.so, libUNRAR32.so,
+ * myArchive calls. Built as libUNZIP32.so (and libUNLHA32.so, libUNRAR32.so,
  * libUNGCA32.so) beside ComicBrowser.exe. Only the functions myArchive calls, with its signatures and
  * INDIVIDUALINFO's layout; the work is done by Debian's libarchive, which reads zip, lzh and rar.
  * No served package decodes gca: UnGCAOpenArchive always fails, so a gca archive lists nothing.
