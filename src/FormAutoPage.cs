@@ -19,11 +19,11 @@ namespace ComicBrowser
 			InitializeComponent();
 
 			/// 現在の間隔
-			decimal intervalT = (decimal)FormView.autoPageInterval;
-			if(intervalT < this.updownInterval.Minimum || this.updownInterval.Maximum < intervalT){
-				intervalT = 3;
+			decimal interval = (decimal)FormView.autoPageInterval;
+			if(interval < this.updownInterval.Minimum || this.updownInterval.Maximum < interval){
+				interval = 3;
 			}
-			this.updownInterval.Value = intervalT;
+			this.updownInterval.Value = interval;
 		}
 
 		/// <summary>

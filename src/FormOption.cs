@@ -81,17 +81,17 @@ namespace ComicBrowser
 			}
 			this.updownContextMenuWait.Value = (decimal)menuWait;
 			/// 移動ページ数
-			int scrollUnitT = formView.pageJumpUnit;
-			if(scrollUnitT < 1 || 50 < scrollUnitT ){
-				scrollUnitT = 10;
+			int unit = formView.pageJumpUnit;
+			if(unit < 1 || 50 < unit ){
+				unit = 10;
 			}
-			this.updownPageJumpUnit.Value = scrollUnitT;
+			this.updownPageJumpUnit.Value = unit;
 			/// 移動単位
-			scrollUnitT = formView.scrollUnit;
-			if(scrollUnitT < 1 || 100 < scrollUnitT ){
-				scrollUnitT = 25;
+			unit = formView.scrollUnit;
+			if(unit < 1 || 100 < unit ){
+				unit = 25;
 			}
-			this.updownScrollUnit.Value = scrollUnitT;
+			this.updownScrollUnit.Value = unit;
 			/// キャッシュオン
 			if( formView.cacheOn == enumCacheOn.on){
 				this.checkCacheOn.Checked = true;
@@ -667,13 +667,13 @@ namespace ComicBrowser
 			formView.contextMenuWait = menuWait ;
 			myConfigFile.SetConfigValue("contextMenuWait",menuWait.ToString());
 
-			int scrollUnitT = (int)this.updownScrollUnit.Value;
-			formView.scrollUnit = scrollUnitT;
-			myConfigFile.SetConfigValue("scrollUnit",scrollUnitT.ToString());
+			int unit = (int)this.updownScrollUnit.Value;
+			formView.scrollUnit = unit;
+			myConfigFile.SetConfigValue("scrollUnit",unit.ToString());
 
-			scrollUnitT = (int)this.updownPageJumpUnit.Value;
-			myConfigFile.SetConfigValue("pageJumpUnit",scrollUnitT.ToString());
-			formView.pageJumpUnit = scrollUnitT;
+			unit = (int)this.updownPageJumpUnit.Value;
+			myConfigFile.SetConfigValue("pageJumpUnit",unit.ToString());
+			formView.pageJumpUnit = unit;
 
 			if( this.checkCacheOn.Checked == true ){
 				settingValue   = "1";
