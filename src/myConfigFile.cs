@@ -120,7 +120,7 @@ namespace ComicBrowser
 			{
 				XmlElement element = document.CreateElement("add");
 				element.SetAttribute("key", key);
-				element.SetAttribute("value", workvalue.ToString());
+				element.SetAttribute("value", workvalue);
 				node.AppendChild( element );
 			}		
 			document.Save(filename);
