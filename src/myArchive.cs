@@ -192,7 +192,11 @@ namespace ComicBrowser
 				INDIVIDUALINFO sp = new INDIVIDUALINFO();
 				int unzipint = UnZipFindFirst(hArc,"*.*",ref sp);
 
-				if(unzipint == -1) return; // Error.
+				if(unzipint == -1) // Error.
+				{
+					UnZipCloseArchive(hArc);
+					return;
+				}
 				do
 				{
 					System.Text.StringBuilder szFileName = new StringBuilder(256);
@@ -220,7 +224,13 @@ namespace ComicBrowser
 
 				IntPtr hArc = UnlhaOpenArchive(IntPtr.Zero,FileName,0);
 				INDIVIDUALINFO sp = new INDIVIDUALINFO();
-				if(UnlhaFindFirst(hArc,"*.*",ref sp) == -1) return;
+				if(UnlhaFindFirst(hArc,"*.*",ref sp) == -1)
+				{
+					UnlhaCloseArchive(hArc);
+					if(orgCursorMode == true)
+						UnlhaSetCursorMode(true);
+					return;
+				}
 				do
 				{
 					System.Text.StringBuilder szFileName = new StringBuilder(256);
@@ -251,7 +261,13 @@ namespace ComicBrowser
 				
 				IntPtr hArc = UnrarOpenArchive(IntPtr.Zero,FileName,0);
 				INDIVIDUALINFO sp = new INDIVIDUALINFO();
-				if(UnrarFindFirst(hArc,"*.*",ref sp) == -1) return;
+				if(UnrarFindFirst(hArc,"*.*",ref sp) == -1)
+				{
+					UnrarCloseArchive(hArc);
+					if(orgCursorMode == true)
+						UnrarSetCursorMode(true);
+					return;
+				}
 				do
 				{
 					System.Text.StringBuilder szFileName = new StringBuilder(256);
@@ -282,7 +298,11 @@ namespace ComicBrowser
 				INDIVIDUALINFO sp = new INDIVIDUALINFO();
 				int unzipint = UnGCAFindFirst(hArc,"*.*",ref sp);
 
-				if(unzipint == -1) return; // Error.
+				if(unzipint == -1) // Error.
+				{
+					UnGCACloseArchive(hArc);
+					return;
+				}
 				do
 				{
 					System.Text.StringBuilder szFileName = new StringBuilder(256);

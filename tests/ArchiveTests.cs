@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.IO.Compression;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using NUnit.Framework;
@@ -135,6 +136,13 @@ namespace ComicBrowser.Tests
 			string damaged = Path.Combine(folder, "damaged.zip");
 			File.WriteAllBytes(damaged, Encoding.ASCII.GetBytes("PK\x03\x04 this is no zip archive"));
 			Assert.AreEqual(0, List(damaged).GetCount());
+			Assert.AreEqual(0, OpenCount(damaged));            // the archive is closed again
+			string empty = Path.Combine(folder, "empty.lzh");
+			File.WriteAllBytes(empty, new byte[1]);
+			myArchive.UnlhaSetCursorMode(true);
+			Assert.AreEqual(0, List(empty).GetCount());
+			Assert.IsTrue(myArchive.UnlhaGetCursorMode());     // the cursor mode is as it was
+			myArchive.UnlhaSetCursorMode(false);
 			string gca = Path.Combine(folder, "book.gca");
 			File.WriteAllBytes(gca, Encoding.ASCII.GetBytes("GCAX and some bytes"));
 			Assert.AreEqual(0, List(gca).GetCount());
@@ -151,6 +159,22 @@ namespace ComicBrowser.Tests
 				Assert.AreEqual(book, Reflect.Get<myImageList>(view, "imagelist").TargetName);
 			}
 			finally { Viewer.Close(view); }
+		}
+
+		[DllImport("libc")]
+		static extern int readlink(string path, byte[] buffer, int size);
+
+		// the file descriptors of this process open on a file
+		static int OpenCount(string file)
+		{
+			int count = 0;
+			byte[] buffer = new byte[4096];
+			foreach (string descriptor in Directory.GetFiles("/proc/self/fd"))
+			{
+				int length = readlink(descriptor, buffer, buffer.Length);
+				if (length > 0 && Encoding.UTF8.GetString(buffer, 0, length) == file) count++;
+			}
+			return count;
 		}
 
 		static void WriteRarBlock(BinaryWriter writer, byte type, ushort flags, byte[] body)
