@@ -1426,6 +1426,7 @@ namespace ComicBrowser
 
             strFormat.Dispose();
             fontFamily.Dispose();
+            myGraphicsPath.Dispose();
         }
         #region イベント
         // 右クリック時の動作用タイマー呼び出し
@@ -2168,6 +2169,7 @@ namespace ComicBrowser
                     new Rectangle(0, 0, wlImage.Width, wlImage.Height), GraphicsUnit.Pixel);
                 gr.DrawImage(wlImage, new Rectangle(wlImage.Width, 0, wlImage.Width, wlImage.Height),
                     new Rectangle(0, 0, wlImage.Width, wlImage.Height), GraphicsUnit.Pixel);
+                gr.Dispose();
                 wlImage = wtwoImage;
             }
             else if (twoPage == enumTwoPage.cutjoin)
@@ -2191,6 +2193,7 @@ namespace ComicBrowser
                     gr.DrawImage(wlImage, new Rectangle(0, wlImage.Height, wlImage.Width / 2, wlImage.Height),
                         new Rectangle(wlImage.Width / 2, 0, wlImage.Width / 2, wlImage.Height), GraphicsUnit.Pixel);
                 }
+                gr.Dispose();
                 wlImage = wtwoImage;
             }
 
@@ -2338,6 +2341,7 @@ namespace ComicBrowser
                         new Rectangle(0, (int)(picHeight * headerRatio / 2.0f),
                         picWidth, (int)(picHeight * (1.0f - headerRatio))),
                             GraphicsUnit.Pixel);
+                    gr.Dispose();
                 }
             }
             else
@@ -2348,6 +2352,7 @@ namespace ComicBrowser
                     Graphics gr = Graphics.FromImage(wbitmapView);
                     gr.InterpolationMode = (InterpolationMode)quality;
                     gr.DrawImage(wlImage,0,0,this.w, this.h);
+                    gr.Dispose();
                 }
                 else
                 {
@@ -2361,6 +2366,7 @@ namespace ComicBrowser
                         new Rectangle(0, (int)(picHeight * headerRatio / 2.0f),
                         picWidth, (int)(picHeight * (1.0f - headerRatio))),
                             GraphicsUnit.Pixel);
+                    gr.Dispose();
                 }
             }
             if (effect != enumEffect.none)
@@ -4611,6 +4617,10 @@ namespace ComicBrowser
                         else if (view == enumView.Original)
                         {
                             SetView(enumView.FitToHeightLargeOnly);
+                        }
+                        else if (view == enumView.FitToScreen)
+                        {
+                            SetView(enumView.Original);
                         }
                         LoadImage(imagelist.GetCurrentPosition());
                         break;

@@ -244,6 +244,8 @@ namespace ComicBrowser.Tests
 			}
 			Reflect.Click(view, "menuViewFitToScreen_Click");
 			Assert.AreEqual(new Size(512, 768), Picture(view).Size);
+			Reflect.Key(view, Keys.V);                         // on to the original size
+			Assert.AreEqual(new Size(40, 60), Picture(view).Size);
 			Reflect.Click(view, "menuViewFitToHeightLargeOnly_Click");
 
 			Reflect.Key(view, Keys.P);                         // two pages, the next on the left
