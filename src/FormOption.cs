@@ -76,7 +76,7 @@ namespace ComicBrowser
 			}
 			/// コンテキスト・メニューの表示までの時間
 			float menuWait = formView.contextMenuWait;
-			if(menuWait < 0.1f || 1.0f < menuWait ){
+			if(menuWait < 0.05f || 1.0f < menuWait ){
 				menuWait = 0.2f;
 			}
 			this.updownContextMenuWait.Value = (decimal)menuWait;
@@ -772,11 +772,13 @@ namespace ComicBrowser
 			Process p             	= Process.Start(psi);
 			results					= p.StandardOutput.ReadToEnd();
 			p.WaitForExit();
+			p.Dispose();
 
 			psi.Arguments			="/nologo \"" + targetFileName + "\"";
 			p             			= Process.Start(psi);
 			results					= p.StandardOutput.ReadToEnd();
 			p.WaitForExit();
+			p.Dispose();
 
 			if(0 <= results.IndexOf("ComicBrowser")){
 				MessageBox.Show("ネイティブイメージキャッシュへの登録に成功しました。","Comic Browser",MessageBoxButtons.OK,MessageBoxIcon.Information);

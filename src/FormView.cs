@@ -3997,7 +3997,7 @@ namespace ComicBrowser
             }
 
             tempFloat = myConfigFile.GetConfigValueFloat("contextMenuWait");
-            if (tempFloat < 0.1 || tempFloat > 1.0)
+            if (tempFloat < 0.05 || tempFloat > 1.0)
             {
                 contextMenuWait = 0.2f;
             }

@@ -437,7 +437,7 @@ namespace ComicBrowser.Tests
 			{
 				Reflect.Get<CheckBox>(form, "checkInitializeZoomRotate").Checked = true;
 				Reflect.Get<CheckBox>(form, "checkInitializeEffect").Checked = true;
-				Reflect.Get<NumericUpDown>(form, "updownContextMenuWait").Value = 0.5m;
+				Reflect.Get<NumericUpDown>(form, "updownContextMenuWait").Value = 0.05m;
 				Reflect.Get<NumericUpDown>(form, "updownScrollUnit").Value = 20;
 				Reflect.Get<NumericUpDown>(form, "updownPageJumpUnit").Value = 5;
 				Reflect.Get<NumericUpDown>(form, "updownCacheCount").Value = 15;
@@ -450,11 +450,11 @@ namespace ComicBrowser.Tests
 			Reflect.Click(view, "menuOption_Click");
 
 			string config = File.ReadAllText(Viewer.ConfigFile);
-			foreach (string setting in new[] { "initializeZoomRotate\" value=\"1", "initializeEffect\" value=\"1", "contextMenuWait\" value=\"0.5",
+			foreach (string setting in new[] { "initializeZoomRotate\" value=\"1", "initializeEffect\" value=\"1", "contextMenuWait\" value=\"0.05",
 				"scrollUnit\" value=\"20", "pageJumpUnit\" value=\"5", "cacheCount\" value=\"15", "cacheOn\" value=\"0",
 				"linkName\" value=\"漫画", "susiePluginFolder\" value=\"" + folder, "havePriority\" value=\"1" })
 				StringAssert.Contains("\"" + setting + "\"", config);
-			Assert.AreEqual(0.5f, view.contextMenuWait);
+			Assert.AreEqual(0.05f, view.contextMenuWait);
 			Assert.AreEqual(20, view.scrollUnit);
 			Assert.AreEqual(15, view.cacheCount);
 			Assert.AreEqual("漫画", view.linkName);
@@ -482,6 +482,10 @@ namespace ComicBrowser.Tests
 			Assert.IsTrue(Reflect.Get<Thread>(view, "readThread").IsAlive);
 			Reflect.Key(view, Keys.Space);
 			Assert.AreEqual("[8/12]", Page(view));
+			Assert.AreEqual(0.05f, view.contextMenuWait);      // the shortest wait is kept, and read at the next start
+			Viewer.Restart();
+			using (FormView next = new FormView())
+				Assert.AreEqual(0.05f, next.contextMenuWait);
 		}
 	}
 
