@@ -35,7 +35,7 @@ namespace ComicBrowser
 		[UnmanagedFunctionPointer(CallingConvention.StdCall)]
 		public delegate int GetPictureHandler(byte[] buf, int len, uint flag, out IntPtr pHBInfo, out IntPtr pHBm, IntPtr lpPrgressCallback, int lData);
 
-		[DllImport("kernel32", CharSet=CharSet.Ansi)]
+		[DllImport("kernel32", CharSet=CharSet.Auto)]
 		private static extern IntPtr LoadLibrary(string lpFileName);
 		[DllImport("kernel32", CharSet=CharSet.Ansi)]
 		private static extern IntPtr GetProcAddress(IntPtr hModule, string lpProcName);

@@ -11,7 +11,7 @@ namespace ComicBrowser {
 		private const int SPIF_UPDATEINIFILE = 0x01;
 		private const int SPIF_SENDWININICHANGE = 0x02;
 
-		[DllImport("user32", CharSet=CharSet.Ansi)]
+		[DllImport("user32", CharSet=CharSet.Auto)]
 		private static extern int SystemParametersInfo(int uAction, int uParam, string lpvParam, int fuWinIni);
 
 		public static void SetWallpaper(string path, WallpaperLocation location) {
